@@ -114,6 +114,7 @@ public class S3Object : ViewModelBase
                 if (Secrets.Count() < 4)
                 {
                     MessageBox.Show("Invalid Secret. Code: INCOMPLETE_PARTS");
+                    return;
                 }
                 AccessKey = Secrets[0];
                 SecretKey = Secrets[1];
@@ -126,10 +127,12 @@ public class S3Object : ViewModelBase
                 // lands here; text that is not Base64 throws FormatException, which falls to the
                 // general catch.
                 MessageBox.Show("You must enter an AccessKey. Code: NO_USER_INPUT"); 
+                return;
             }
             catch(Exception ex)
             {
                 MessageBox.Show("Code: MALFORMED_SECRET: " + ex.ToString());
+                return;
             }
 
             if (validateProperties())
@@ -165,6 +168,11 @@ public class S3Object : ViewModelBase
                 }
 
                 string[] path = (string[])e.Data.GetData(DataFormats.FileDrop);
+                // Every file in the whole drop counts, so a folder with two files plus one in a
+                // subfolder, dropped with one more file, gives 4.
+                foreach (string p in path)
+                    numberOfObjects += Directory.Exists(p) ? Directory.GetFiles(p, "*", SearchOption.AllDirectories).Count() : 1;
+                Flag.Clear();
                 foreach (string p in path)
                 {
                     FileAttributes attr = System.IO.File.GetAttributes(p);
@@ -173,15 +181,10 @@ public class S3Object : ViewModelBase
                     if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
                     {
                         // Trimming a trailing separator first means C:\Data\Photos\ still yields
-                        // the folder name Photos, which later anchors every object key in that
-                        // tree.
-                        key = Path.GetFileName(p.TrimEnd(Path.DirectorySeparatorChar));
-                        // Every file in the whole tree counts, so a folder with two files plus one
-                        // in a subfolder gives 3.
-                        numberOfObjects = Directory.GetFiles(p, "*", SearchOption.AllDirectories).Count();
+                        // C:\Data\Photos, whose folder name Photos later anchors every object key in
+                        // that tree.
+                        key = p.TrimEnd(Path.DirectorySeparatorChar);
                     }
-                    else
-                        numberOfObjects = 1;
                     // The bucket name is placed in the host name, and the region endpoint is set
                     // alongside it.
                     string serviceURL = "https://" + (string)regionData["Bucket"] + ".s3.amazonaws.com";
@@ -267,10 +270,9 @@ public class S3Object : ViewModelBase
             string keyName = "";
             if (key != null)
             {
-                // Keeps the path from the first occurrence of the folder name onward, with forward
-                // slashes; after dropping C:\Data\Photos, the file C:\Data\Photos\sub\a.jpg gets
-                // Photos/sub/a.jpg.
-                keyName = (path.Substring(path.IndexOf(key))).Replace('\\', '/');
+                // Keeps the dropped folder's name and the path below it, with forward slashes; after
+                // dropping C:\Data\Photos, the file C:\Data\Photos\sub\a.jpg gets Photos/sub/a.jpg.
+                keyName = (Path.GetFileName(key) + path.Substring(key.Length)).Replace('\\', '/');
             }
             else
             {
